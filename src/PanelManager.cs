@@ -210,10 +210,6 @@ public class PanelManager : Singleton<PanelManager>
 
 	// Update is called once per frame
 	void Update () {
-		if (nBingoTime <= 0) {
-			return;
-		}
-
 		if (Time.time - Bingotime > 1.0f) {
 			Bingotime = Time.time;
 			updateBingoTime ();

@@ -145,7 +145,7 @@ namespace EVNEVAN.AutuSave
 		public static bool CheckLoadRoomSlot(string slot)
 		{
 			string templete = $"{Application.streamingAssetsPath}/Contents/data/room/{{0:D3}}.dat";
-			var fileName = string.Format(templete, slot);
+			var fileName = string.Format(templete, int.Parse(slot));
 			Debug.Log(fileName);
 			// checkStep is one shared static field, so concurrent checks overwrite each other's
 			// result.
@@ -165,7 +165,7 @@ namespace EVNEVAN.AutuSave
 		public static bool CheckLoadTumeSlot(string slot)
 		{
 			string templete = $"{Application.streamingAssetsPath}/Contents/data/tume/{{0:D3}}.dat";
-			var fileName = string.Format(templete, slot);
+			var fileName = string.Format(templete, int.Parse(slot));
 			Debug.Log(fileName);
 			readBytesWindow(fileName, ref checkStep);
 			return checkStep;
