@@ -128,7 +128,7 @@ public static class Scene
 
 		game.TimePart = Obj("TimePart", panel);
 		game.TimeLB = Label("TimeLB", game.TimePart, "00:10");
-		game.TimeLB_Entire = Label("TimeLB_Entire", game.TimePart);
+		game.TimeLB_Entire = Label("TimeLB_Entire", game.TimePart, "05:00");
 
 		game.gameTools = Obj("GameTools", panel);
 		game.newCardsPos = Positions("NewCardPos", game.gameTools, 2, 60f, -200f);

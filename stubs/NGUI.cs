@@ -52,7 +52,7 @@ public class UIButton : MonoBehaviour
 // Moves from its start to its end over duration seconds of game time while enabled.
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Style { Once, Loop, PingPong }
+	public enum Style { Once, PingPong }
 
 	public Style style = Style.Once;
 	public float duration = 1f;
@@ -76,7 +76,7 @@ public abstract class UITweener : MonoBehaviour
 			enabled = false;
 			return;
 		}
-		factor %= style == Style.PingPong ? 2f : 1f;
+		factor %= 2f;
 		Apply(factor > 1f ? 2f - factor : factor);
 	}
 

@@ -17,7 +17,6 @@ namespace UnityEngine
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t); }
-		public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
 	}
 
 	public struct Vector2
@@ -202,8 +201,8 @@ namespace UnityEngine
 
 namespace UnityEngine.Video
 {
-	public enum VideoSource { VideoClip, Url }
-	public enum VideoAudioOutputMode { None, AudioSource }
+	public enum VideoSource { VideoClip }
+	public enum VideoAudioOutputMode { AudioSource }
 
 	public class VideoClip : Object { }
 

@@ -25,7 +25,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 		public override bool Equals(object o) { return ReferenceEquals(this, o); }
 		public override int GetHashCode() { return instanceID; }
-		public override string ToString() { return name; }
 
 		public static void DestroyImmediate(Object obj)
 		{

@@ -9,9 +9,9 @@ public class AppTests
 	[Fact]
 	public void ScoresAreSharedFromTheWinLoseAndBestScoreWindows()
 	{
+		var game = Game.Started();
 		foreach (string share in new[] { "onClickShare_NorLvWinWindow", "onClickShare_NorLvLoseWin", "onClickShare_ChallengeLoseWin", "onClickShare_BestScoreWindow" })
 		{
-			var game = Game.Started();
 			game.Run("call MainGameManager " + share);
 			ShareSheet sheet = Sharing.lastShown;
 			Sharing.lastShown = null;

@@ -52,17 +52,17 @@ public class PlayTests
 	public void LevelScoreOpensTheWinWindowAndContinueGoesOn()
 	{
 		var game = Game.Started();
-		Game.Panel.nScore = 4990;
+		Game.Panel.nLevel = 9;
+		Game.Panel.nScore = 364990;
 		game.Put(0, 32);
 		game.Put(0, 32);
 		Assert.True(game.Shown("MainGame/NormalLevelWin"));
-		Assert.Equal("1", game.Text("MainGame/NormalLevelWin/LevelLB"));
-		int silver = Game.Panel.nSilver;
+		Assert.Equal("9", game.Text("MainGame/NormalLevelWin/LevelLB"));
+		int silver = Game.Panel.nSilver, gold = Game.Panel.nGold;
 		game.Run("call MainGameManager onClickContinue_NorLvWinWindow");
 		Assert.False(game.Shown("MainGame/NormalLevelWin"));
-		Assert.Equal(2, Game.Panel.nLevel);
-		Assert.Equal(silver + 1, Game.Panel.nSilver);
-		Assert.Equal("Level   2", game.Text("MainGame/LevelBarLB"));
+		Assert.Equal((10, silver + 1, gold + 1), (Game.Panel.nLevel, Game.Panel.nSilver, Game.Panel.nGold));
+		Assert.Equal("Level   10", game.Text("MainGame/LevelBarLB"));
 		Assert.NotNull(game.Front);
 	}
 }
