@@ -51,12 +51,13 @@ public class Player
 			{
 				case "call": Call(words); break;
 				case "set": Set(line.Trim().Split(' ', 5)); break;
+				case "drop": Drop(Find(words[1]), Find(words[2])); break;
 				case "recv": root.GetComponentInChildren<SocketIOComponent>().Receive(words[1], line.Trim().Split(' ', 3)[2]); break;
 				case "wait":
 					for (int i = (int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / Host.FrameTime); i > 1; i--)
 						Host.RunFrame();
 					break;
-				default: return "unknown command: " + words[0] + " (call, set, recv, wait, quit)";
+				default: return "unknown command: " + words[0] + " (call, set, drop, recv, wait, quit)";
 			}
 			Host.RunFrame();
 			return Screen();
@@ -78,6 +79,13 @@ public class Player
 			?? throw new ArgumentException("no method " + words[1] + "." + words[2] + " taking " + args.Length + " arguments");
 		ParameterInfo[] parameters = method.GetParameters();
 		method.Invoke(target, parameters.Select((p, i) => i < args.Length ? Value(args[i], p.ParameterType) : p.DefaultValue).ToArray());
+	}
+
+	// The engine's part of a drag that ends over surface: the item's release message.
+	static void Drop(GameObject item, GameObject surface)
+	{
+		UIDragDropItem dragged = item.GetComponent<UIDragDropItem>() ?? throw new ArgumentException("nothing to drag on " + item.name);
+		typeof(UIDragDropItem).GetMethod("OnDragDropRelease", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dragged, new object[] { surface });
 	}
 
 	// What typing into or tapping a widget does.

@@ -31,7 +31,19 @@ public class UIPanel : MonoBehaviour
 
 public class UISlider : MonoBehaviour
 {
-	public float value;
+	float current;
+
+	public float value
+	{
+		get { return current; }
+		set { current = System.Math.Clamp(value, 0f, 1f); }
+	}
+}
+
+// What can be dragged; the engine calls OnDragDropRelease when a drag ends over surface.
+public class UIDragDropItem : MonoBehaviour
+{
+	protected virtual void OnDragDropRelease(GameObject surface) { }
 }
 
 public class UIInput : MonoBehaviour

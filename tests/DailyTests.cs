@@ -20,11 +20,20 @@ public class DailyTests
 		game.Put(0, 8);
 		game.Put(1, 16);
 		game.Put(1, 4);
-		game.Run("call MainGameManager addBombCardLine MainGame/Lines/CardLine2/EmptyCard MainGame/DailyWindow/DailyCard1");
+		game.Run("drop MainGame/DailyWindow/DailyCard1 MainGame/Lines/CardLine2/Card(Clone)");
 		game.Run("wait 0.5");
 		Assert.Empty(game.Line(1));
 		Assert.Equal(new[] { 0, 0, 0 }, Game.Panel.DailyRewardCards);
 		Assert.Equal("Card_Bomb_disable", Sprite(game, 1));
+
+		int score = Game.Panel.nScore;
+		Transform spent = game.Obj("MainGame/DailyWindow/DailyCard1").transform;
+		spent.localPosition = new Vector3(5, 5, 0);
+		game.Run("drop MainGame/DailyWindow/DailyCard1 MainGame/Lines/CardLine1/Card(Clone)");
+		game.Run("wait 0.5");
+		Assert.Equal(new[] { 8 }, game.Line(0));
+		Assert.Equal(score, Game.Panel.nScore);
+		Assert.Equal(Game.Main.dailyCardPosList[1].localPosition, spent.localPosition);
 	}
 
 	[Fact]
@@ -34,10 +43,14 @@ public class DailyTests
 		game.Put(0, 8);
 		game.Put(1, 16);
 		game.Put(2, 32);
-		game.Run("call MainGameManager addJokerCardLine MainGame/Lines/CardLine1/Card(Clone) MainGame/DailyWindow/DailyCard0");
+		game.Run("call MainGameManager onClickRewardWatchVideoBtn");
+		game.Run("wait 2.1");
+		game.Run("drop MainGame/DailyWindow/DailyCard0 MainGame/Lines/CardLine1/Card(Clone)");
 		game.Run("wait 1");
 		Assert.Equal(new[] { 8 }, game.Line(1));
-		game.Run("call MainGameManager addMagicCardLine MainGame/Lines/CardLine1/Card(Clone) MainGame/DailyWindow/DailyCard2");
+		game.Run("call MainGameManager onClickRewardWatchVideoBtn");
+		game.Run("wait 2.1");
+		game.Run("drop MainGame/DailyWindow/DailyCard2 MainGame/Lines/CardLine1/Card(Clone)");
 		game.Run("wait 1");
 		Assert.Empty(game.Line(0));
 		Assert.Empty(game.Line(2));
