@@ -62,8 +62,9 @@ public class LoginManager : MonoBehaviour, MessageControlEvent
     void OnLoginResult(SocketIOEvent evt)
     {
         // 1레벨을 이후 새로 로그인하는 유저는 1레벨 보상 결과를 누적되면 안됨으로 막음
+        int nReward = 20;
         if (PanelManager.Instance.isUserLogin == 1)
-            return;
+            nReward = 0;
 
         Debug.Log("OnLoginResult result received: " + evt.name + " " + evt.data);
         string result = Global.SERVER_RESULT_FAILED;
@@ -76,8 +77,8 @@ public class LoginManager : MonoBehaviour, MessageControlEvent
         {
             PanelManager.Instance.myEmail = emailInput.GetComponentInChildren<UIInput>().value;
             PanelManager.Instance.myPassword = passwordInput.GetComponentInChildren<UIInput>().value;
-            PanelManager.Instance.nGold += 20;
-            PanelManager.Instance.nSilver += 20;
+            PanelManager.Instance.nGold += nReward;
+            PanelManager.Instance.nSilver += nReward;
             PanelManager.Instance.isUserLogin = 1;
             PanelManager.Instance.SavePlayerInfo();
 
@@ -159,8 +160,11 @@ public class LoginManager : MonoBehaviour, MessageControlEvent
 
         PanelManager.Instance.myEmail = fbName;
         PanelManager.Instance.myPassword = string.Empty;
-        PanelManager.Instance.nGold += 20;
-        PanelManager.Instance.nSilver += 20;
+        if (PanelManager.Instance.isUserLogin == 0)
+        {
+            PanelManager.Instance.nGold += 20;
+            PanelManager.Instance.nSilver += 20;
+        }
         PanelManager.Instance.isUserLogin = 1;
         PanelManager.Instance.SavePlayerInfo();
 

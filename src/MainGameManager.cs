@@ -1411,7 +1411,7 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 				return;
 			}
 
-			if (PanelManager.Instance.nChalRycleSilverCnt > 50) {
+			if (PanelManager.Instance.nChalRycleSilverCnt >= 50) {
 				onNewCardDragEnd (card);
 
 				PopupMsgManager.OnShowPopupWindow (IDM_LIMITED_CHAL_DISCARD, 1f, 0, 0);
@@ -1482,7 +1482,7 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 				return;
 			}
 
-			if (PanelManager.Instance.nChalRycleSilverCnt > 50) {
+			if (PanelManager.Instance.nChalRycleSilverCnt >= 50) {
 
 				PopupMsgManager.OnShowPopupWindow (IDM_LIMITED_CHAL_DISCARD, 1f, 0, 0);
 
@@ -1561,15 +1561,13 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 				return;
 			}
 
-			if (PanelManager.Instance.nChalRycleSilverCnt > 50) {
+			if (PanelManager.Instance.nChalRycleSilverCnt >= 50) {
 				PopupMsgManager.OnShowPopupWindow (IDM_LIMITED_CHAL_DISCARD, 1f, 0, 0);
 
 				checkFailedGameByBtn ();
 
 				return;
 			}
-
-			PanelManager.Instance.nChalRycleSilverCnt++;
 		}
 
 		if (HistoryData.HistoryList.Count <= 1)
@@ -1586,6 +1584,7 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 			PanelManager.Instance.nSilver--;
 			if (PanelManager.Instance.nSilver < 0)
 				PanelManager.Instance.nSilver = 0;
+			PanelManager.Instance.nChalRycleSilverCnt++;
 			BalanceLB.GetComponent<UILabel> ().text = "× " + PanelManager.Instance.nSilver;
 			updateTopCoinUI ();
 		}
@@ -1906,7 +1905,7 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 				PanelManager.Instance.nBalance = PanelManager.Instance.nBalance + 3;
 				BalanceLB.GetComponent<UILabel> ().text = "× " + PanelManager.Instance.nBalance;
 			} else if (PanelManager.Instance.gameType == Global.GAME_TYPE_CHALLENGE) {
-				PanelManager.Instance.nBalance = PanelManager.Instance.nSilver + 3;
+				PanelManager.Instance.nSilver = PanelManager.Instance.nSilver + 3;
 				BalanceLB.GetComponent<UILabel> ().text = "× " + PanelManager.Instance.nSilver;
 				updateTopCoinUI ();
 			}

@@ -167,7 +167,7 @@ public class PanelManager : Singleton<PanelManager>
 		elapsedTime = (int)timeSpan.TotalSeconds;
 		int nLastSessionTime = PlayerPrefs.GetInt("SystemTime",elapsedTime);
 		if ((elapsedTime - nLastSessionTime) >= nBingoTime) {
-			nBingoTime = 0;
+			nBingoTime = 1;		// ran out while closed: the next tick refills the daily cards
 		} else {
 			nBingoTime = nBingoTime - (elapsedTime - nLastSessionTime);
 		}
@@ -190,7 +190,7 @@ public class PanelManager : Singleton<PanelManager>
 		PlayerPrefs.SetInt("nLevel",nLevel);
 		PlayerPrefs.SetInt("nRemoveAds",nRemoveAds);
 		PlayerPrefs.SetString("myEmail",myEmail);
-		PlayerPrefs.SetString("myPassword",myPassword);
+		PlayerPrefs.SetString("myPassword",string.Empty);	// the password is not kept on the device
 		PlayerPrefs.SetInt("isUserLogin",isUserLogin);
 		PlayerPrefs.SetInt("nSndVolum",nSndVolum);
 
@@ -210,6 +210,10 @@ public class PanelManager : Singleton<PanelManager>
 
 	// Update is called once per frame
 	void Update () {
+		if (nBingoTime <= 0) {
+			return;
+		}
+
 		if (Time.time - Bingotime > 1.0f) {
 			Bingotime = Time.time;
 			updateBingoTime ();

@@ -26,6 +26,7 @@ public class PopupMsgManager : MonoBehaviour {
 	private void OnInitWindow (String str) {
 		msgText.GetComponent<UILabel> ().text = str;
 		transform.GetComponent<UIPanel> ().alpha = 1.0f;
+		StopAllCoroutines ();
 		StartCoroutine (OnHidePopupWindow ());
 		gameObject.transform.localPosition = new Vector3 ((float)nPosX, (float)nPosY, 0);
 	}

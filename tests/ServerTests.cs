@@ -13,6 +13,7 @@ public class ServerTests
 		game.Run("recv B_GET_TOTAL_RESULT " + Scores);
 		Assert.Equal(new[] { "1", "ann", "900" }, new[] { game.Text("LeaderBoard/Total/Row0/No"), game.Text("LeaderBoard/Total/Row0/NameLB"), game.Text("LeaderBoard/Total/Row0/ScoreLB") });
 		game.Run("recv B_GET_TOTAL_WINNERS " + Scores);
+		game.Run("recv B_GET_WEEK_WINNERS " + Scores.Replace("\"7\"", "\"3\""));
 		Assert.Equal("ann", game.Text("LeaderBoard/FirstPhoto/WinnerMark/NameLB"));
 		Assert.Equal("cy", game.Text("LeaderBoard/Total/Winner2/name/nameLB"));
 
@@ -56,6 +57,7 @@ public class ServerTests
 		game.Run("recv B_LOGIN_RESULT {\"result\":\"success\"}");
 		Assert.True(game.Shown("Login/LoginSuccessPopup"));
 		Assert.Equal((gold + 20, silver + 20, 1, "a@b.c"), (Game.Panel.nGold, Game.Panel.nSilver, Game.Panel.isUserLogin, Game.Panel.myEmail));
+		Assert.Equal("", UnityEngine.PlayerPrefs.GetString("myPassword", ""));
 		game.Run("call LoginManager onClickClose_LoginSuccessPopup");
 		Assert.True(game.Shown("MainGame"));
 	}
@@ -69,6 +71,9 @@ public class ServerTests
 		Assert.Contains("USER_REGISTER {\"u_name\":\"fbuser\",\"u_email\":\"fbuser\",\"u_password\":\"\",\"u_phonenumber\":\"\",\"u_type\":\"1\"}", game.log.ToString());
 		Assert.Equal((20, 20, 1), (Game.Panel.nGold, Game.Panel.nSilver, Game.Panel.isUserLogin));
 		Assert.True(game.Shown("MainGame"));
+		game.Run("call MainGameManager onClickLoginScreen");
+		game.Run("call LoginManager onFaceBookLoginCallback fbuser");
+		Assert.Equal((20, 20), (Game.Panel.nGold, Game.Panel.nSilver));
 	}
 
 	[Fact]

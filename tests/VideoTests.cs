@@ -17,6 +17,14 @@ public class VideoTests
 		Assert.Equal(balance + 3, Game.Panel.nBalance);
 		Assert.Equal("× " + (balance + 3), game.Text("MainGame/BalanceLB"));
 		Assert.Equal(1, Game.Panel.nWatchVideoCnt);
+
+		game = Game.Started(challenge: true);
+		Game.Panel.nSilver = 2;
+		Game.Panel.nBalance = 5;
+		game.Run("call MainGameManager onClickWatchVideo");
+		game.Run("wait 2.1");
+		Assert.Equal((5, 5), (Game.Panel.nSilver, Game.Panel.nBalance));
+		Assert.Equal("× 5", game.Text("MainGame/BalanceLB"));
 	}
 
 	[Fact]

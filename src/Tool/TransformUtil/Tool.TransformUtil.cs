@@ -6,8 +6,8 @@ namespace Tool.TransformUtil
 static public class TransformUtils
 {
 		/// <summary>
-		/// Entries are never removed, so destroyed transforms stay as keys and their cached
-		/// components go stale.
+		/// Entries are never removed, so destroyed transforms stay as keys; a cached component
+		/// that was destroyed is looked up again.
 		/// </summary>
 		static Dictionary<
 			Transform, Dictionary<
@@ -57,7 +57,7 @@ static public class TransformUtils
 
 			// Entries are keyed by root transform, child name and the full type name, so the same
 			// child can cache several component types.
-			if(objMap.ContainsKey(trans)&&objMap[trans].ContainsKey(name)&&objMap[trans][name].ContainsKey(typeof(T).FullName)){
+			if(objMap.ContainsKey(trans)&&objMap[trans].ContainsKey(name)&&objMap[trans][name].ContainsKey(typeof(T).FullName)&&objMap[trans][name][typeof(T).FullName]!=null){
 				//親、名前、ParentがListにすでに存在するのでキャッシュを使う
 				return (T)objMap[trans][name][typeof(T).FullName];
 			}
@@ -76,11 +76,8 @@ static public class TransformUtils
 			if(!objMap[trans].ContainsKey(name)){
 				objMap[trans].Add(name, new Dictionary<string, Component>());
 			}
-			// The guard is required because the earlier lookup only returns when all three keys
-			// exist.
-			if(!objMap[trans][name].ContainsKey(typeof(T).FullName)){
-				objMap[trans][name].Add(typeof(T).FullName,tmp);
-			}
+			// A destroyed component cached under the same keys is replaced.
+			objMap[trans][name][typeof(T).FullName]=tmp;
 			//mapオブジェクトを経由して子供を取得する
 			return (T)objMap[trans][name][typeof(T).FullName];
 			
@@ -97,7 +94,7 @@ static public class TransformUtils
 
             // Despite its name this overload looks up the component on the root itself, not on a
             // child.
-            if(localMap.ContainsKey(trans)&&localMap[trans].ContainsKey(typeof(T).FullName)){
+            if(localMap.ContainsKey(trans)&&localMap[trans].ContainsKey(typeof(T).FullName)&&localMap[trans][typeof(T).FullName]!=null){
                 //親、名前、ParentがListにすでに存在するのでキャッシュを使う
                 return (T)localMap[trans][typeof(T).FullName];
             }
@@ -108,9 +105,8 @@ static public class TransformUtils
             if (!localMap.ContainsKey(trans)){
                 localMap.Add(trans,new Dictionary<string, Component>());
             }
-            // Add is safe here only because a cached type already returned above; a second insert
-            // for the same key would throw.
-            localMap[trans].Add(typeof(T).FullName,tmp);
+            // A destroyed component cached under the same key is replaced.
+            localMap[trans][typeof(T).FullName]=tmp;
             //mapオブジェクトを経由して子供を取得する
             return (T)localMap[trans][typeof(T).FullName];
         }
