@@ -413,7 +413,7 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 				nLevelMax = Global.GAME_LEVEL_SPAN * (PanelManager.Instance.nLevel - 1);
 			}
 
-			Levelbar.GetComponent<UISlider> ().value = (float)nLevelScore / (float)nLevelMax;
+			Levelbar.GetComponent<UISlider> ().value = (float)nLevelScore / nLevelMax;
 
 			if (PanelManager.Instance.nScore > nNormalWinner1) {
 				if (nNormalWinner1 != 0) {
@@ -430,7 +430,7 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 			if (PanelManager.Instance.nScoreWeek >= PanelManager.Instance.nTargetChallenge) {
 				Levelbar.GetComponent<UISlider> ().value = 1;
 			} else {
-				Levelbar.GetComponent<UISlider> ().value = (float)PanelManager.Instance.nScoreWeek / (float)PanelManager.Instance.nTargetChallenge;
+				Levelbar.GetComponent<UISlider> ().value = (float)PanelManager.Instance.nScoreWeek / PanelManager.Instance.nTargetChallenge;
 			}
 
 			if (PanelManager.Instance.nScoreWeek > nChallengeWinner1) {
@@ -1080,8 +1080,8 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 							break;
 						} else {
 							if (mergeNumber != 0) {
-								float nScore = (mergeNumber + mergeNumber) + (mergeNumber + mergeNumber) * ((float)cardCnt / Global.LINE_MAX_CARD) +  ((float)mergeNumber + (float)mergeNumber) * (1.0f + PanelManager.Instance.nLevel / 100.0f);
-								nScore *= (float)(1.0f + 0.01f * (PanelManager.Instance.n2048Cnt + 1));
+								float nScore = (mergeNumber + mergeNumber) + (mergeNumber + mergeNumber) * ((float)cardCnt / Global.LINE_MAX_CARD) +  (mergeNumber + mergeNumber) * (1.0f + PanelManager.Instance.nLevel / 100.0f);
+								nScore *= (1.0f + 0.01f * (PanelManager.Instance.n2048Cnt + 1));
 
 								if (PanelManager.Instance.gameType == Global.GAME_TYPE_NORMAL) {
 									PanelManager.Instance.nScore = PanelManager.Instance.nScore + (int)nScore;
@@ -1097,8 +1097,8 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 					}
 
 					if (mergeNumber != 0) {
-						float nScore = (mergeNumber + mergeNumber) + (mergeNumber + mergeNumber) * ((float)cardCnt / Global.LINE_MAX_CARD) +  ((float)mergeNumber + (float)mergeNumber) * (1.0f + PanelManager.Instance.nLevel / 100.0f);
-						nScore *= (float)(1.0f + 0.01f * (PanelManager.Instance.n2048Cnt + 1));
+						float nScore = (mergeNumber + mergeNumber) + (mergeNumber + mergeNumber) * ((float)cardCnt / Global.LINE_MAX_CARD) +  (mergeNumber + mergeNumber) * (1.0f + PanelManager.Instance.nLevel / 100.0f);
+						nScore *= (1.0f + 0.01f * (PanelManager.Instance.n2048Cnt + 1));
 						if (PanelManager.Instance.gameType == Global.GAME_TYPE_NORMAL) {
 							PanelManager.Instance.nScore = PanelManager.Instance.nScore + (int)nScore;
 						} else if (PanelManager.Instance.gameType == Global.GAME_TYPE_CHALLENGE) {

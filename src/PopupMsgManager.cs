@@ -28,7 +28,7 @@ public class PopupMsgManager : MonoBehaviour {
 		transform.GetComponent<UIPanel> ().alpha = 1.0f;
 		StopAllCoroutines ();
 		StartCoroutine (OnHidePopupWindow ());
-		gameObject.transform.localPosition = new Vector3 ((float)nPosX, (float)nPosY, 0);
+		gameObject.transform.localPosition = new Vector3 (nPosX, nPosY, 0);
 	}
 
 	IEnumerator OnHidePopupWindow (){ 
