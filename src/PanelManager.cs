@@ -102,9 +102,9 @@ public class PanelManager : Singleton<PanelManager>
 		isUserLogin   = 0;
 		nSndVolum     = 1;
 		nBingoTime    = Global.BINGO_TIME_MAX;
-		DailyRewardCards [0] = 1;
-		DailyRewardCards [1] = 2;
-		DailyRewardCards [2] = 3;
+		DailyRewardCards [0] = Global.REWARD_CARD_JOKER;
+		DailyRewardCards [1] = Global.REWARD_CARD_BOMB;
+		DailyRewardCards [2] = Global.REWARD_CARD_MAGIC;
 		nDailyWatchVideo  = 3;
 		isFirstPlay      = 1;
 
