@@ -42,7 +42,6 @@ public class HistoryClass : ByteSerialize
         Read(binReader, ref cnt[3]);
         for (int j = 0; j < 4; ++j)
         {
-            List<HistoryCardItem> cardLine = CardLineList[j];
             for (int i = 0; i < cnt[j]; ++i)
             {
                 HistoryCardItem history = new HistoryCardItem();

@@ -134,8 +134,7 @@ public class LeaderBoardManager : MonoBehaviour
     {
         Debug.Log("OnTotalWinnersResult result received: " + evt.name + " " + evt.data);
 
-        string result = Global.SERVER_RESULT_FAILED;
-        result = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
+        string result = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
         if (result.Equals(Global.SERVER_RESULT_FAILED))
         {
         }
@@ -162,8 +161,7 @@ public class LeaderBoardManager : MonoBehaviour
     {
         Debug.Log("leaderboard OnWeekWinnersResult result received: " + evt.name + " " + evt.data);
 
-        string result = Global.SERVER_RESULT_FAILED;
-        result = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
+        string result = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
         if (result.Equals(Global.SERVER_RESULT_FAILED))
         {
         }
@@ -190,8 +188,7 @@ public class LeaderBoardManager : MonoBehaviour
     {
         Debug.Log("OnTotalScoreResult result received: " + evt.name + " " + evt.data);
 
-        string result = Global.SERVER_RESULT_FAILED;
-        result = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
+        string result = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
         if (result.Equals(Global.SERVER_RESULT_FAILED))
         {
         }
@@ -226,8 +223,7 @@ public class LeaderBoardManager : MonoBehaviour
     {
         Debug.Log("OnWeekScoreResult result received: " + evt.name + " " + evt.data);
 
-        string result = Global.SERVER_RESULT_FAILED;
-        result = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
+        string result = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
         if (result.Equals(Global.SERVER_RESULT_FAILED))
         {
         }

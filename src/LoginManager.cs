@@ -67,8 +67,7 @@ public class LoginManager : MonoBehaviour, MessageControlEvent
             nReward = 0;
 
         Debug.Log("OnLoginResult result received: " + evt.name + " " + evt.data);
-        string result = Global.SERVER_RESULT_FAILED;
-        result = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
+        string result = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
         if (result.Equals(Global.SERVER_RESULT_FAILED))
         {
             MessageControl.OnShowWindow(IDM_LOGIN_FAILED, MESSAGE_TYPE.MSG_TYPE_OK, 1002, this);

@@ -2188,8 +2188,7 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 	{
 		Debug.Log("OnRegisterResult result received: " + evt.name + " " + evt.data);
 
-		string ret1 = Global.SERVER_RESULT_FAILED;
-		ret1 = Global.JsonToString (evt.data.GetField ("result").ToString (), "\"");
+		string result = Global.JsonToString (evt.data.GetField ("result").ToString (), "\"");
 	}
 
 
@@ -2208,8 +2207,7 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 	{
 		Debug.Log("OnTotalWinnersResult result received: " + evt.name + " " + evt.data);
 
-		string strRes = Global.SERVER_RESULT_FAILED;
-		strRes = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
+		string strRes = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
 		if (strRes.Equals (Global.SERVER_RESULT_FAILED)) {
 		} else if (strRes.Equals (Global.SERVER_RESULT_SUCCESS)) {
 			int nCnt = int.Parse(Global.JsonToString(evt.data.GetField("c_cnt").ToString(), "\""));
@@ -2219,10 +2217,8 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 			}
 			else
 			{
-				JSONObject nArr = evt.data.GetField ("c_scores");
-				JSONObject temp = nArr [0];
-				int n_score = int.Parse (Global.JsonToString (temp.GetField ("score").ToString (), "\""));
-				nNormalWinner1 = n_score;
+				JSONObject jscores = evt.data.GetField ("c_scores");
+				nNormalWinner1 = int.Parse (Global.JsonToString (jscores [0].GetField ("score").ToString (), "\""));
 			}
 		}
 	}
@@ -2232,8 +2228,7 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 	{
 		Debug.Log("leaderboard OnWeekWinnersResult result received: " + evt.name + " " + evt.data);
 
-		string strRes = Global.SERVER_RESULT_FAILED;
-		strRes = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
+		string strRes = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
 		if (strRes.Equals (Global.SERVER_RESULT_FAILED)) {
 		} else if (strRes.Equals (Global.SERVER_RESULT_SUCCESS)) {
 			int nCnt = int.Parse(Global.JsonToString(evt.data.GetField("c_cnt").ToString(), "\""));
@@ -2243,10 +2238,8 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 			}
 			else
 			{
-				JSONObject nArr = evt.data.GetField ("c_scores");
-				JSONObject temp = nArr [0];
-				int n_score = int.Parse (Global.JsonToString (temp.GetField ("score").ToString (), "\""));
-				nChallengeWinner1 = n_score;
+				JSONObject jscores = evt.data.GetField ("c_scores");
+				nChallengeWinner1 = int.Parse (Global.JsonToString (jscores [0].GetField ("score").ToString (), "\""));
 			}
 		}
 	}
@@ -2272,8 +2265,7 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 	{
 		Debug.Log("leaderboard OnGetRankResult result received: " + evt.name + " " + evt.data);
 
-		string strRes = Global.SERVER_RESULT_FAILED;
-		strRes = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
+		string strRes = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
 		if (strRes.Equals (Global.SERVER_RESULT_FAILED)) {
 		} else if (strRes.Equals (Global.SERVER_RESULT_SUCCESS)) {
 			int nType = int.Parse (Global.JsonToString (evt.data.GetField ("c_type").ToString (), "\""));

@@ -159,12 +159,11 @@ public class PanelManager : Singleton<PanelManager>
 		isUserLogin     = PlayerPrefs.GetInt("isUserLogin",0);
 		nSndVolum       = PlayerPrefs.GetInt("nSndVolum",1);
 		nBingoTime      = PlayerPrefs.GetInt("BingoTime",Global.BINGO_TIME_MAX);
-		int elapsedTime = 0;
 
 
 		DateTime epochStart = new System.DateTime( 1970, 1, 1, 0, 0, 0, DateTimeKind.Utc );
 		TimeSpan timeSpan = DateTime.UtcNow - epochStart;
-		elapsedTime = (int)timeSpan.TotalSeconds;
+		int elapsedTime = (int)timeSpan.TotalSeconds;
 		int nLastSessionTime = PlayerPrefs.GetInt("SystemTime",elapsedTime);
 		if ((elapsedTime - nLastSessionTime) >= nBingoTime) {
 			nBingoTime = 1;		// ran out while closed: the next tick refills the daily cards

@@ -61,8 +61,7 @@ public class RegisterManager : MonoBehaviour
     void OnRegisterResult(SocketIOEvent evt)
     {
         Debug.Log("OnRegisterResult result received: " + evt.name + " " + evt.data);
-        string result = Global.SERVER_RESULT_FAILED;
-        result = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
+        string result = Global.JsonToString(evt.data.GetField("result").ToString(), "\"");
         if (result.Equals(Global.SERVER_RESULT_FAILED))
         {
             MessageControl.OnShowWindow(IDM_REGISTER_FAILED, MESSAGE_TYPE.MSG_TYPE_OK, 1001, LoginManager.ME);
