@@ -61,8 +61,8 @@ public class Global
 
     public static string JsonToString(string target, string s)
     {
-        string[] S02 = Regex.Split(target, s);
-        return S02[1];
+        string[] parts = Regex.Split(target, s);
+        return parts[1];
     }
 
 } // class Global

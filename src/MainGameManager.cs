@@ -614,8 +614,8 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 					nVideoCardRate = PanelManager.Instance.nScore / 5000;
 				}
 
-				int isGold = UnityEngine.Random.Range (0, 100);
-				if(isGold % 10 == 0) {
+				int nGoldRoll = UnityEngine.Random.Range (0, 100);
+				if(nGoldRoll % 10 == 0) {
 					TransformUtils.GetChild<Transform> (newCard.transform, "Coin").gameObject.SetActive (true);
 					TransformUtils.GetChild<Transform> (newCard.transform, "Coin").gameObject.GetComponent<UISprite> ().depth = newCard.GetComponent<UISprite> ().depth + 1;
 					int nGoldType = UnityEngine.Random.Range (0, 100);
@@ -631,8 +631,8 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 				int nMark = (PanelManager.Instance.nWeeklyLimitedTime / 60) - 3;
 				if (nMark < 5)
 					nMark = 5;
-				int nMark1 = UnityEngine.Random.Range (0, 100);
-				if (nMark1 % 10 > nMark) {
+				int nMarkRoll = UnityEngine.Random.Range (0, 100);
+				if (nMarkRoll % 10 > nMark) {
 					int nFrozenType = UnityEngine.Random.Range (0, 100);
 					if (nFrozenType % 2 == 0) {
 						TransformUtils.GetChild<Transform> (newCard.transform, "Frozen").gameObject.SetActive (true);
@@ -1080,13 +1080,13 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 							break;
 						} else {
 							if (mergeNumber != 0) {
-								float nScore = (mergeNumber + mergeNumber) + (mergeNumber + mergeNumber) * ((float)cardCnt / Global.LINE_MAX_CARD) +  (mergeNumber + mergeNumber) * (1.0f + PanelManager.Instance.nLevel / 100.0f);
-								nScore *= (1.0f + 0.01f * (PanelManager.Instance.n2048Cnt + 1));
+								float nMergeScore = (mergeNumber + mergeNumber) + (mergeNumber + mergeNumber) * ((float)cardCnt / Global.LINE_MAX_CARD) +  (mergeNumber + mergeNumber) * (1.0f + PanelManager.Instance.nLevel / 100.0f);
+								nMergeScore *= (1.0f + 0.01f * (PanelManager.Instance.n2048Cnt + 1));
 
 								if (PanelManager.Instance.gameType == Global.GAME_TYPE_NORMAL) {
-									PanelManager.Instance.nScore = PanelManager.Instance.nScore + (int)nScore;
+									PanelManager.Instance.nScore = PanelManager.Instance.nScore + (int)nMergeScore;
 								} else if (PanelManager.Instance.gameType == Global.GAME_TYPE_CHALLENGE) {
-									PanelManager.Instance.nScoreWeek = PanelManager.Instance.nScoreWeek + (int)nScore;
+									PanelManager.Instance.nScoreWeek = PanelManager.Instance.nScoreWeek + (int)nMergeScore;
 								}
 								isChangeScore = true;
 								mergeNumber = 0;
@@ -1097,12 +1097,12 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 					}
 
 					if (mergeNumber != 0) {
-						float nScore = (mergeNumber + mergeNumber) + (mergeNumber + mergeNumber) * ((float)cardCnt / Global.LINE_MAX_CARD) +  (mergeNumber + mergeNumber) * (1.0f + PanelManager.Instance.nLevel / 100.0f);
-						nScore *= (1.0f + 0.01f * (PanelManager.Instance.n2048Cnt + 1));
+						float nMergeScore = (mergeNumber + mergeNumber) + (mergeNumber + mergeNumber) * ((float)cardCnt / Global.LINE_MAX_CARD) +  (mergeNumber + mergeNumber) * (1.0f + PanelManager.Instance.nLevel / 100.0f);
+						nMergeScore *= (1.0f + 0.01f * (PanelManager.Instance.n2048Cnt + 1));
 						if (PanelManager.Instance.gameType == Global.GAME_TYPE_NORMAL) {
-							PanelManager.Instance.nScore = PanelManager.Instance.nScore + (int)nScore;
+							PanelManager.Instance.nScore = PanelManager.Instance.nScore + (int)nMergeScore;
 						} else if (PanelManager.Instance.gameType == Global.GAME_TYPE_CHALLENGE) {
-							PanelManager.Instance.nScoreWeek = PanelManager.Instance.nScoreWeek + (int)nScore;
+							PanelManager.Instance.nScoreWeek = PanelManager.Instance.nScoreWeek + (int)nMergeScore;
 						}
 
 						isChangeScore = true;
@@ -2186,7 +2186,7 @@ public class MainGameManager : MonoBehaviour, MessageControlEvent
 
 	void OnUpdateScoreResult(SocketIOEvent evt)
 	{
-		Debug.Log("OnRegisterResult result received: " + evt.name + " " + evt.data);
+		Debug.Log("OnUpdateScoreResult result received: " + evt.name + " " + evt.data);
 
 		string result = Global.JsonToString (evt.data.GetField ("result").ToString (), "\"");
 	}

@@ -38,7 +38,7 @@ public class PanelManager : Singleton<PanelManager>
 	public GameObject registerPanel;
 	public GameObject loadingPanel;
 
-	private float Bingotime = 0.0f;
+	private float lastBingoTime = 0.0f;
 
 	private BannerView bannerView;
 
@@ -213,8 +213,8 @@ public class PanelManager : Singleton<PanelManager>
 			return;
 		}
 
-		if (Time.time - Bingotime > 1.0f) {
-			Bingotime = Time.time;
+		if (Time.time - lastBingoTime > 1.0f) {
+			lastBingoTime = Time.time;
 			updateBingoTime ();
 		}
 	}

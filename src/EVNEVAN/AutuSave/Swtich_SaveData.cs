@@ -147,10 +147,10 @@ namespace EVNEVAN.AutuSave
 			string templete = $"{Application.streamingAssetsPath}/Contents/data/room/{{0:D3}}.dat";
 			var fileName = string.Format(templete, int.Parse(slot));
 			Debug.Log(fileName);
-			// checkStep is one shared static field, so concurrent checks overwrite each other's
+			// packCheckSumOK is one shared static field, so concurrent checks overwrite each other's
 			// result.
-			readBytesWindow(fileName, ref checkStep);
-			return checkStep;
+			readBytesWindow(fileName, ref packCheckSumOK);
+			return packCheckSumOK;
 		}
 		
 		/// <summary>
@@ -167,8 +167,8 @@ namespace EVNEVAN.AutuSave
 			string templete = $"{Application.streamingAssetsPath}/Contents/data/tume/{{0:D3}}.dat";
 			var fileName = string.Format(templete, int.Parse(slot));
 			Debug.Log(fileName);
-			readBytesWindow(fileName, ref checkStep);
-			return checkStep;
+			readBytesWindow(fileName, ref packCheckSumOK);
+			return packCheckSumOK;
 		}
 		public bool CheckSavedataSpaceEnough()
 		{
@@ -176,7 +176,7 @@ namespace EVNEVAN.AutuSave
 			return false;
 		}
 
-		private static bool checkStep=false;
+		private static bool packCheckSumOK=false;
 		
 		/// <summary>
 		/// ユーザー回りのチェックを行う
