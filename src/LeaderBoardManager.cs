@@ -141,7 +141,6 @@ public class LeaderBoardManager : MonoBehaviour
         else if (result.Equals(Global.SERVER_RESULT_SUCCESS))
         {
             int cnt = int.Parse(Global.JsonToString(evt.data.GetField("c_cnt").ToString(), "\""));
-            int nWinnerTotal = int.Parse(Global.JsonToString(evt.data.GetField("c_total").ToString(), "\""));
 
             JSONObject jscores = evt.data.GetField("c_scores");
             for (int i = 0; i < cnt; i++)
@@ -168,7 +167,6 @@ public class LeaderBoardManager : MonoBehaviour
         else if (result.Equals(Global.SERVER_RESULT_SUCCESS))
         {
             int cnt = int.Parse(Global.JsonToString(evt.data.GetField("c_cnt").ToString(), "\""));
-            int nWinnerTotal = int.Parse(Global.JsonToString(evt.data.GetField("c_total").ToString(), "\""));
 
             JSONObject jscores = evt.data.GetField("c_scores");
             for (int i = 0; i < cnt; i++)
